@@ -63,10 +63,10 @@ public class Demo : MonoBehaviour
         Debug.Log("Avg1: " + avg1.ToString() + " Avg2: " + avg2.ToString());
         }
 
-        // Second value is one low bin scaled by 2000; it is what Update reads as avg2, while the
-        // bin average feeds avg1.
+        // First value is the average log level, which Update reads as avg1; the second is one low
+        // bin scaled by 2000, which Update reads as avg2.
         retVal[1] = spectrum[6] * 2000;
-        retVal[0] = avg2;
+        retVal[0] = avg1;
         return retVal;
     }
 

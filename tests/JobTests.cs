@@ -89,19 +89,23 @@ public class JobTests
     }
 
     [Fact]
-    public void DemoEffectsPulseWithAToneAtBin6()
+    public void DemoEffectsRestInSilenceAndPulseWithAToneAndNoise()
     {
-        Player.BuildScene(Clip(31, i => (float)Math.Sin(2 * Math.PI * 6 * i / 512)));
+        // Silence, then a tone at bin 6 from 2 s, then noise from 30 s.
+        Random random = new Random(1);
+        Player.BuildScene(Clip(31, i => i < 2 * Rate ? 0f : i < 30 * Rate ? (float)Math.Sin(2 * Math.PI * 6 * i / 512) : (float)(random.NextDouble() * 2 - 1)));
+        RunTo(1f);
+        Assert.Equal(new[] { 0f, 0f, 0f }, new[] { Screen.GetFloat("_Sync"), Screen.GetFloat("_F"), Screen.GetFloat("_S") });
         RunTo(3f);
         float[] spectrum = Spectrum();
         float t = Music.time;
         Assert.True(Screen.GetFloat("_F") > 0f);
         Assert.Equal(spectrum[6] * 2000 / (20 + 10 * Mathf.Sin(t)), Screen.GetFloat("_F"), 0.001f);
-        Assert.Equal(Math.Abs(spectrum.Take(255).Average(v => v * 10000) / (30 + 20 * Mathf.Sin(t))), Screen.GetFloat("_S"), 0.001f);
-        Assert.Equal(0.5f, Screen.GetFloat("_Sync"));
+        Assert.Equal(Math.Abs(spectrum.Take(255).Average(v => Mathf.Log(v)) / (30 + 20 * Mathf.Sin(t))), Screen.GetFloat("_S"), 0.001f);
         RunTo(30.1f);
         Assert.Equal(0f, Screen.GetFloat("_Noise"));
         RunTo(30.25f);
+        Assert.Equal(0.5f, Screen.GetFloat("_Sync"));
         Assert.Equal(0.01f + Math.Abs(Mathf.Sin(2 * Music.time) * 0.2f), Screen.GetFloat("_Noise"), 0.0001f);
     }
 
