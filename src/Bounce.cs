@@ -21,14 +21,14 @@ public class Bounce : MonoBehaviour
     {
         transform.position += lensDir * Time.deltaTime;
 
-        // The sign flips only after the position has gone past a wall, so it can overshoot by up
-        // to one frame's step.
-        if ((transform.position.x < lensXMin || transform.position.x > lensXMax))
+        // The sign flips only after the position has gone past a wall while heading out, so it
+        // can overshoot by up to one frame's step.
+        if ((transform.position.x < lensXMin && lensDir.x < 0f || transform.position.x > lensXMax && lensDir.x > 0f))
         {
             lensDir = new Vector3(-lensDir.x, lensDir.y, 0f);
         }
 
-        if ((transform.position.y < lensYMin || transform.position.y > lensYMax))
+        if ((transform.position.y < lensYMin && lensDir.y < 0f || transform.position.y > lensYMax && lensDir.y > 0f))
         {
             lensDir = new Vector3(lensDir.x, -lensDir.y, 0f);
         }

@@ -105,15 +105,15 @@ public class Demo : MonoBehaviour
     {
         lensPos += lensDir * Time.deltaTime;
 
-        if ((lensPos.x <= lensXMin || lensPos.x >= lensXMax))
+        if ((lensPos.x <= lensXMin && lensDir.x < 0f || lensPos.x >= lensXMax && lensDir.x > 0f))
         {
-            // On each wall hit the speed grows by 0.2 along that axis, and the extra step moves
-            // the point back inside before the next frame.
+            // On each wall hit the direction along that axis turns back, less 0.2, and the extra
+            // step moves the point back; it turns only while it heads out.
             lensDir = new Vector3(-lensDir.x - 0.2f, lensDir.y, 0f);
             lensPos += lensDir * Time.deltaTime;
         }
 
-        if ((lensPos.y <= lensYMin || lensPos.y >= lensYMax))
+        if ((lensPos.y <= lensYMin && lensDir.y < 0f || lensPos.y >= lensYMax && lensDir.y > 0f))
         {
             lensDir = new Vector3(lensDir.x, -lensDir.y - 0.2f, 0f);
             lensPos += lensDir * Time.deltaTime;
