@@ -73,8 +73,8 @@ public class Demo : MonoBehaviour
     private float[] get_music_time_data()
     {
         float[] retVal = {0f,0f};
-        float time1 = (float)audioSource.timeSamples;
-        float time2 = (float)audioSource.time;
+        float time1 = audioSource.timeSamples;
+        float time2 = audioSource.time;
         if (debug){
         Debug.Log("Timesamples: " + time1.ToString() + " Time: " + time2.ToString());
         }
@@ -161,7 +161,7 @@ public class Demo : MonoBehaviour
        
         float t = time[1];
         float divisor = 20f + 10f * Mathf.Sin(t);
-        float divisor2 = 30f + 20f * Mathf.Sin(t); ;
+        float divisor2 = 30f + 20f * Mathf.Sin(t);
        
         //CHANGE PARTS
         if (state == 0 && time[1] > part2_duration - 17){

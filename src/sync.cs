@@ -52,7 +52,7 @@ public class sync : MonoBehaviour
 		avg1 /= length;
         avg2 /= length;
         Debug.Log(" soundTimesamples: " + soundObject.GetComponent<AudioSource>().timeSamples.ToString() + " time : " + soundObject.GetComponent<AudioSource>().time.ToString()); 
-        Debug.Log("Avg1: " + avg1.ToString() + " Avg2: " + (avg2).ToString());
+        Debug.Log("Avg1: " + avg1.ToString() + " Avg2: " + avg2.ToString());
         
         // The pulse starts when the average log level rises above -9 and lasts 0.05 seconds, with
         // no restart while it is active.
@@ -73,18 +73,18 @@ public class sync : MonoBehaviour
         }
         // The first divisor uses the sample position, so it changes a lot between frames; the
         // second uses seconds and changes smoothly.
-        float t = (float) soundObject.GetComponent<AudioSource>().timeSamples;
+        float t = soundObject.GetComponent<AudioSource>().timeSamples;
         float divisor = 20f + 10f*Mathf.Sin(t);
-        t = (float) soundObject.GetComponent<AudioSource>().time;
+        t = soundObject.GetComponent<AudioSource>().time;
         float divisor2 = 30f + 20f*Mathf.Sin(t);
 
         // Above 20 the spectrum effects are set again every frame, with no hold time.
         if (avg2 > 20f){
-            mat.SetFloat("_F", (avg2 / divisor));
+            mat.SetFloat("_F", avg2 / divisor);
             mat.SetFloat("_S", Mathf.Abs(avg1/divisor2));
         }
         else {
-            mat.SetFloat("_F", (0f));
+            mat.SetFloat("_F", 0f);
             mat.SetFloat("_S", 0f);
         }
     }
