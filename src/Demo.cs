@@ -105,7 +105,7 @@ public class Demo : MonoBehaviour
     {
         lensPos += lensDir * Time.deltaTime;
 
-        if ((lensPos.x <= lensXMin && lensDir.x < 0f || lensPos.x >= lensXMax && lensDir.x > 0f))
+        if (lensPos.x <= lensXMin && lensDir.x < 0f || lensPos.x >= lensXMax && lensDir.x > 0f)
         {
             // On each wall hit the direction along that axis turns back, less 0.2, and the extra
             // step moves the point back; it turns only while it heads out.
@@ -113,7 +113,7 @@ public class Demo : MonoBehaviour
             lensPos += lensDir * Time.deltaTime;
         }
 
-        if ((lensPos.y <= lensYMin && lensDir.y < 0f || lensPos.y >= lensYMax && lensDir.y > 0f))
+        if (lensPos.y <= lensYMin && lensDir.y < 0f || lensPos.y >= lensYMax && lensDir.y > 0f)
         {
             lensDir = new Vector3(lensDir.x, -lensDir.y - 0.2f, 0f);
             lensPos += lensDir * Time.deltaTime;
