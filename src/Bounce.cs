@@ -1,10 +1,10 @@
 using UnityEngine;
 
+/// <summary>
+/// Moves at a fixed velocity inside a 6 by 6 box around the origin.
+/// </summary>
 public class Bounce : MonoBehaviour
 {
-    /// <summary>
-    /// Moves at a fixed velocity inside a 6 by 6 box around the origin.
-    /// </summary>
     private Vector3 direction = new Vector3(-2.1f, -2.1f, 0f);
     private float xMax = 3f;
     private float xMin = -3f;
